@@ -1,0 +1,47 @@
+using BepInEx;
+using HarmonyLib;
+using Landfall.TABS;
+using SLMA;
+using SimpleJSON;
+using UnityEngine;
+
+namespace DengDuaLang;
+
+[BepInPlugin("DengDuaLang", "DengDuaLang", "1.0.0")]
+internal class Loader : BaseUnityPlugin
+{
+    /// <summary>
+    /// Order matters: the loader must exist before Init reads SLMALoader.SDic, and Harmony patches
+    /// go in after the content is registered.
+    /// </summary>
+    void Awake()
+    {
+        //iteminfo setup
+        SLMALoader.GetInstance();//forcefully makes sure loader is ready
+        UManager.Init(LandfallUnitDatabase.GetDatabase());//init so u have a new database to edit
+
+        //harmony
+        new Harmony(UManager.modname).PatchAll();
+
+        //GO mod
+        LandfallUnitDatabase db = LandfallUnitDatabase.GetDatabase();
+        // FindObjectsOfTypeAll also returns prefabs and inactive assets, so GOSLMA is attached to
+        // templates and copied into every later instance.
+        GameObject[] gms = Resources.FindObjectsOfTypeAll<GameObject>();
+        for (int i = 0; i < gms.Length; i++)
+        {
+            // An object matching several checks gets one GOSLMA per match, and each of them runs
+            // its own Start.
+            if (gms[i].GetComponent<WeaponItem>()) gms[i].AddComponent<GOSLMA>();
+            if (gms[i].GetComponent<ProjectileHit>()) gms[i].AddComponent<GOSLMA>();
+            if (gms[i].GetComponent<Unit>()) gms[i].AddComponent<GOSLMA>();
+            if (gms[i].GetComponent<UnitEditor.SpecialAbility>()) gms[i].AddComponent<GOSLMA>();
+            if (gms[i].GetComponent<PropItem>()) gms[i].AddComponent<GOSLMA>();
+        }
+        // Every loaded blueprint, not just this mod's, is passed to EditBlueprint.
+        foreach (UnitBlueprint unitBlueprint in Resources.FindObjectsOfTypeAll<UnitBlueprint>()) UManager.EditBlueprint(unitBlueprint, db);
+        Debug.Log("Loaded " + UManager.modname + " Successfully");
+        Debug.Log(UManager.modname + "is made in SYREVAN by NorriRo");
+        Debug.Log(UManager.modder + "wished you a pleasant trip");
+    }
+}
