@@ -2,7 +2,6 @@ using BepInEx;
 using HarmonyLib;
 using Landfall.TABS;
 using SLMA;
-using SimpleJSON;
 using UnityEngine;
 
 namespace DengDuaLang;
