@@ -44,4 +44,29 @@ public class PluginTests : IClassFixture<Game>
         Assert.Contains("DengDuaLangis made in SYREVAN by NorriRo", game.Log.ToString());
         Assert.Contains("NorriRowished you a pleasant trip", game.Log.ToString());
     }
+
+    [Fact]
+    public void SpawnedObjectsReachTheirHooksAtTheNextFrame()
+    {
+        Engine.Step();
+        Game.Hooks.Clear();
+        Unit jege = game.Jege.Spawn(new Vector3(), Quaternion.identity, Team.Red);
+        Unit monk = game.Monk.Spawn(new Vector3(), Quaternion.identity, Team.Blue);
+        GameObject arrow = Object.Instantiate(game.Arrow, new Vector3(), Quaternion.identity, null);
+        arrow.GetComponentInChildren<TeamHolder>().spawner = monk.gameObject;
+        Assert.Empty(Game.Hooks);
+        int logged = game.Log.ToString().Length;
+        Engine.Step();
+        Assert.DoesNotContain("Exception", game.Log.ToString()[logged..]);
+        Assert.Equal(new object[] { jege, monk }, Calls("CodeAfterSpawn", 0));
+        Assert.Equal(new object[] { jege, jege }, Calls("EditWeapons", 2));
+        Assert.Equal(new object[] { 0, 1, 2, 3, 4, 0, 1 }, Calls("EditClothes", 4));
+        Assert.Equal(new object[] { 0, 1 }, Calls("EditCombatMoves", 1));
+        Assert.Equal(new object[] { monk }, Calls("EditProjectiles", 2));
+    }
+
+    /// <summary>
+    /// The argument at index of each call of the hook, in the order of the calls.
+    /// </summary>
+    static object[] Calls(string hook, int index) => Game.Hooks.Where(call => call.hook == hook).Select(call => call.args[index]).ToArray();
 }
