@@ -65,6 +65,45 @@ public class PluginTests : IClassFixture<Game>
         Assert.Equal(new object[] { monk }, Calls("EditProjectiles", 2));
     }
 
+    [Fact]
+    public void HitStripsAUnitAndThrowsOffItsClothesAndAMissChangesNothing()
+    {
+        game.Jege.sizeMultiplier = 2;
+        (CollisionWeaponEffect effect, Unit target, CharacterItem[] clothes, DoSink[] copies) = Hit();
+        Assert.DoesNotContain(target.GetComponentsInChildren<Component>(), part => part is StandingHandler or MovementHandler or HoldingHandler or WeaponHandler or StepHandler or AnimationHandler or RotationHandler or DragHandler or RigidbodyHolder);
+        Assert.All(target.GetComponentsInChildren<UnitEditor.SpecialAbility>(), ability => Assert.False(ability.gameObject.activeSelf));
+        Assert.Equal(2, target.GetComponentsInChildren<UnitEditor.SpecialAbility>().Length);
+        Assert.Equal(clothes.Length, copies.Length);
+        for (int i = 0; i < copies.Length; i++)
+        {
+            Assert.False(clothes[i]);
+            Assert.Equal("f", copies[i].transform.parent.gameObject.name);
+            Rigidbody body = copies[i].GetComponent<Rigidbody>();
+            Assert.Equal(5, body.mass);
+            Assert.Equal(clothes[i].transform.localScale * 2, body.transform.localScale);
+            Assert.Equal(clothes[i].transform.forward * -1, body.velocity);
+            Assert.Equal(new Vector3(.7f, .7f, .7f), copies[i].GetComponent<BoxCollider>().size);
+        }
+
+        GameObject rock = new GameObject("Rock");
+        int objects = Resources.FindObjectsOfTypeAll<Object>().Length;
+        effect.DoEffect(effect.transform, new Collision(rock));
+        Assert.Equal(objects, Resources.FindObjectsOfTypeAll<Object>().Length);
+    }
+
+    /// <summary>
+    /// 杰哥's weapon hits a spawned Monk: the weapon's effect, the Monk, its clothes and their loose copies.
+    /// </summary>
+    (CollisionWeaponEffect, Unit, CharacterItem[], DoSink[]) Hit()
+    {
+        CollisionWeaponEffect effect = game.Jege.Spawn(new Vector3(), Quaternion.identity, Team.Red).GetComponentInChildren<CollisionWeaponEffect>();
+        Unit target = game.Monk.Spawn(new Vector3(0, 0, 1), Quaternion.identity, Team.Blue);
+        CharacterItem[] clothes = target.data.GetComponentsInChildren<CharacterItem>();
+        DoSink[] before = Resources.FindObjectsOfTypeAll<DoSink>();
+        effect.DoEffect(effect.transform, new Collision(target.gameObject));
+        return (effect, target, clothes, Resources.FindObjectsOfTypeAll<DoSink>().Except(before).ToArray());
+    }
+
     /// <summary>
     /// The argument at index of each call of the hook, in the order of the calls.
     /// </summary>
