@@ -91,6 +91,41 @@ public class PluginTests : IClassFixture<Game>
         Assert.Equal(objects, Resources.FindObjectsOfTypeAll<Object>().Length);
     }
 
+    [Fact]
+    public void LooseClothesSinkShrinkAndGoOnceBackInPlacement()
+    {
+        DoSink copy = Hit().Item4[0];
+        Vector3 place = copy.transform.position, scale = copy.transform.localScale;
+        foreach (GameState.GameStateListener listener in Resources.FindObjectsOfTypeAll<GameState.GameStateListener>()) listener.OnEnterBattleState();
+        Frames(100);
+        Assert.Equal(place, copy.transform.position);
+        foreach (GameState.GameStateListener listener in Resources.FindObjectsOfTypeAll<GameState.GameStateListener>())
+        {
+            listener.OnExitBattleState();
+            listener.OnEnterPlacementState();
+        }
+        Frames(40);
+        Assert.Equal(place, copy.transform.position);
+        Assert.False(copy.GetComponent<Rigidbody>().isKinematic);
+        Frames(3);
+        Assert.True(copy.GetComponent<Rigidbody>().isKinematic);
+        Frames(300);
+        float height = copy.transform.position.y;
+        Frames(300);
+        Assert.True(place.y - height > 0 && place.y - height < height - copy.transform.position.y);
+        Frames(750);
+        Assert.Equal(scale, copy.transform.localScale);
+        Frames(250);
+        Assert.True(copy.transform.localScale.x < scale.x);
+        Frames(1500);
+        Assert.False(copy);
+    }
+
+    static void Frames(int count)
+    {
+        for (int i = 0; i < count; i++) Engine.Step();
+    }
+
     /// <summary>
     /// 杰哥's weapon hits a spawned Monk: the weapon's effect, the Monk, its clothes and their loose copies.
     /// </summary>
