@@ -4,9 +4,6 @@ using UnityEngine;
 
 namespace BepInEx;
 
-/// <summary>
-/// Marks the class that the loader adds to a new GameObject.
-/// </summary>
 [AttributeUsage(AttributeTargets.Class)]
 public class BepInPlugin : Attribute
 {

@@ -1,5 +1,4 @@
-// Stand-in for the game's own types: a database with blank placeholder stock content (no art),
-// blueprints that spawn units, and the component types the plugin names, empty where it needs no more.
+// Stand-in for the game's own types, with blank placeholder stock content (no art).
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -8,9 +7,6 @@ namespace Landfall.TABS;
 
 public enum Team { Red, Blue }
 
-/// <summary>
-/// The one database of factions, blueprints, and weapons and props by id.
-/// </summary>
 public class LandfallUnitDatabase : ScriptableObject
 {
     static LandfallUnitDatabase database;
@@ -23,7 +19,7 @@ public class LandfallUnitDatabase : ScriptableObject
 
     static LandfallUnitDatabase Stock()
     {
-        LandfallUnitDatabase db = new LandfallUnitDatabase { name = "Database" };
+        LandfallUnitDatabase db = new();
         db.UnitBase = Template("Humanoid", typeof(Unit), typeof(DataHandler), typeof(StandingHandler), typeof(MovementHandler), typeof(HoldingHandler), typeof(WeaponHandler), typeof(StepHandler), typeof(AnimationHandler), typeof(RotationHandler), typeof(DragHandler), typeof(RigidbodyHolder));
         db.Objects[1] = Template("MinoTaurGrab", typeof(WeaponItem), typeof(MeleeWeapon));
         Template("Grip", typeof(MeleeWeaponStick), typeof(StickPosition)).transform.SetParent(db.Objects[1].transform);
@@ -103,9 +99,6 @@ public class TeamHolder : MonoBehaviour
     public GameObject spawner;
 }
 
-/// <summary>
-/// The game's weapon calls DoEffect on a hit, with its own transform.
-/// </summary>
 public abstract class CollisionWeaponEffect : MonoBehaviour
 {
     public abstract void DoEffect(Transform hitTransform, Collision collision);

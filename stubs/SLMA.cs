@@ -1,14 +1,10 @@
-// Small working replacement for the SLMA modding library: only the members this plugin calls, doing
-// their work on the game database.
+// Small working replacement for the SLMA modding library: the members this plugin calls, for real.
 using System.Collections.Generic;
 using Landfall.TABS;
 using UnityEngine;
 
 namespace SLMA;
 
-/// <summary>
-/// Made once; gives the game's weapons and clothes by name.
-/// </summary>
 public class SLMALoader
 {
     static SLMALoader instance;
@@ -49,8 +45,7 @@ public class UPool
     public static readonly UPool MyPool = new();
 
     /// <summary>
-    /// A named copy of original, kept as a template in the database under id. The two flags change
-    /// nothing here.
+    /// A named copy of original, kept as a template under id; the flags change nothing here.
     /// </summary>
     public GameObject AddObject(string name, GameObject original, bool flag, HideFlags hideFlags, Sprite icon, int id, bool flag2)
     {

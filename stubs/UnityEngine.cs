@@ -1,5 +1,4 @@
-// Stand-in for the Unity engine: objects, components, coroutines and a frame step that the example
-// and the tests drive by hand. No rendering, no physics.
+// Stand-in for the Unity engine, with a frame step driven by hand. No rendering, no physics.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -12,9 +11,6 @@ public enum HideFlags { DontSave = 52 }
 
 public enum ForceMode { VelocityChange }
 
-/// <summary>
-/// Every live Object is known, templates too; a destroyed or null one converts to false.
-/// </summary>
 public class Object
 {
     internal static readonly List<Object> live = new();
@@ -27,7 +23,7 @@ public class Object
     public static implicit operator bool(Object obj) => obj is not null && !obj.destroyed;
 
     /// <summary>
-    /// Copies the tree with its components; the copied MonoBehaviours get Start at the next frame.
+    /// Copies the tree; the copied MonoBehaviours get Start at the next frame.
     /// </summary>
     public static GameObject Instantiate(GameObject original, Vector3 position, Quaternion rotation, Transform parent)
     {
@@ -38,7 +34,7 @@ public class Object
         copy.transform.localScale = original.transform.localScale;
         foreach (Component component in original.components.Where(component => component is not Transform))
         {
-            Component clone = (Component)((Object)component).MemberwiseClone();
+            Component clone = (Component)component.MemberwiseClone();
             clone.gameObject = copy;
             copy.components.Add(clone);
             live.Add(clone);
@@ -78,9 +74,6 @@ public class GameObject : Object
 
     public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
 
-    /// <summary>
-    /// Adds the component and runs its Awake, public or not.
-    /// </summary>
     public Component AddComponent(Type type)
     {
         Component component = (Component)Activator.CreateInstance(type);
@@ -146,8 +139,7 @@ public class MonoBehaviour : Component
 }
 
 /// <summary>
-/// The frame: a fixed clock of 1/60 s a step, the queued Starts and the running coroutines. An
-/// exception from either is logged and the frame goes on, as the engine does.
+/// The frame clock moves 1/60 s a step; an exception is logged and the frame goes on.
 /// </summary>
 public static class Engine
 {

@@ -10,8 +10,8 @@ using UnityEngine;
 namespace DengDuaLang.Tests;
 
 /// <summary>
-/// The game, shared by all tests as it is by the whole process: content beyond the stock, the
-/// UManager hooks watched, the engine's log kept, then the plugin loaded once as the loader does.
+/// The game, shared as in the process: content beyond the stock, the hooks watched, the log kept,
+/// then the plugin loaded once as the loader does.
 /// </summary>
 public class Game
 {
