@@ -29,7 +29,7 @@ public class GOSLMA : MonoBehaviour
             for (int i = 0; i < spawned.Count; i++) if (gameObject.name == spawned[i].name + "(Clone)") pos = spawned.IndexOf(spawned[i]);
             DengDuaLang.UManager.EditCombatMoves(gameObject, pos, gameObject.transform.root.gameObject.GetComponent<Unit>(), db);
         }
-        if (gameObject.GetComponent<PropItem>())
+        if (gameObject.GetComponent<PropItem>() && gameObject.transform.root.gameObject.GetComponent<Unit>())
         {
             GameObject[] props = gameObject.transform.root.gameObject.GetComponent<Unit>().unitBlueprint.m_props;
             List<GameObject> spawned = new List<GameObject>();

@@ -100,7 +100,7 @@ public class DoSink : GameState.GameStateListener
             gameObject.transform.localScale *= Mathf.Lerp(1f, 0f, scaleMultiplier);
             yield return null;
         }
-        Destroy(gameObject);
+        Destroy(transform.root.gameObject);
         yield break;
     }
     public override void OnExitBattleState()
