@@ -26,16 +26,16 @@ internal class Loader : BaseUnityPlugin
         LandfallUnitDatabase db = LandfallUnitDatabase.GetDatabase();
         // FindObjectsOfTypeAll also returns prefabs and inactive assets, so GOSLMA is attached to
         // templates and copied into every later instance.
-        GameObject[] gms = Resources.FindObjectsOfTypeAll<GameObject>();
-        for (int i = 0; i < gms.Length; i++)
+        GameObject[] gameObjects = Resources.FindObjectsOfTypeAll<GameObject>();
+        for (int i = 0; i < gameObjects.Length; i++)
         {
             // An object matching several checks gets one GOSLMA per match, and each of them runs
             // its own Start.
-            if (gms[i].GetComponent<WeaponItem>()) gms[i].AddComponent<GOSLMA>();
-            if (gms[i].GetComponent<ProjectileHit>()) gms[i].AddComponent<GOSLMA>();
-            if (gms[i].GetComponent<Unit>()) gms[i].AddComponent<GOSLMA>();
-            if (gms[i].GetComponent<UnitEditor.SpecialAbility>()) gms[i].AddComponent<GOSLMA>();
-            if (gms[i].GetComponent<PropItem>()) gms[i].AddComponent<GOSLMA>();
+            if (gameObjects[i].GetComponent<WeaponItem>()) gameObjects[i].AddComponent<GOSLMA>();
+            if (gameObjects[i].GetComponent<ProjectileHit>()) gameObjects[i].AddComponent<GOSLMA>();
+            if (gameObjects[i].GetComponent<Unit>()) gameObjects[i].AddComponent<GOSLMA>();
+            if (gameObjects[i].GetComponent<UnitEditor.SpecialAbility>()) gameObjects[i].AddComponent<GOSLMA>();
+            if (gameObjects[i].GetComponent<PropItem>()) gameObjects[i].AddComponent<GOSLMA>();
         }
         // Every loaded blueprint, not just this mod's, is passed to EditBlueprint.
         foreach (UnitBlueprint unitBlueprint in Resources.FindObjectsOfTypeAll<UnitBlueprint>()) UManager.EditBlueprint(unitBlueprint, db);
