@@ -30,31 +30,31 @@ public static class UManager
         Faction faction = SLMATool.CreateFaction("超勇派系", null, null, 89698);
 
         //weapons
-        GameObject meleeWeapon0 = UPool.MyPool.AddObject("杰哥手", (GameObject)SLMALoader.SDic["weapons"]["MinoTaurGrab"], true, HideFlags.DontSave, null, 21554, true);
+        GameObject meleeWeapon = UPool.MyPool.AddObject("杰哥手", (GameObject)SLMALoader.SDic["weapons"]["MinoTaurGrab"], true, HideFlags.DontSave, null, 21554, true);
 
         // The effect component is added to the pooled prefab, so every spawned copy of this weapon
         // carries it.
-        CollisionWeaponEffect cWE = meleeWeapon0.AddComponent<登dua郎>();
+        meleeWeapon.AddComponent<登dua郎>();
 
 
         // Destroying the stick components stops the grab weapon from sticking in place on hit,
         // leaving only the collision effect.
-        Object.Destroy(meleeWeapon0.GetComponentInChildren<MeleeWeaponStick>());
-        Object.Destroy(meleeWeapon0.GetComponentInChildren<StickPosition>());
+        Object.Destroy(meleeWeapon.GetComponentInChildren<MeleeWeaponStick>());
+        Object.Destroy(meleeWeapon.GetComponentInChildren<StickPosition>());
 
 
         //units
-        UnitBlueprint cedb = SLMATool.CreateUnit("杰哥", null, faction, null);
+        UnitBlueprint blueprint = SLMATool.CreateUnit("杰哥", null, faction, null);
         // One-handed holding lets the same prefab be used as a separate weapon in each hand.
-        cedb.holdinigWithTwoHands = false;
+        blueprint.holdinigWithTwoHands = false;
 
         //weapons
-        cedb.RightWeapon = meleeWeapon0;
-        // Both hands point at one prefab object, so any change to meleeWeapon0 applies to both
+        blueprint.RightWeapon = meleeWeapon;
+        // Both hands point at one prefab object, so any change to meleeWeapon applies to both
         // hands.
-        cedb.LeftWeapon = meleeWeapon0;
+        blueprint.LeftWeapon = meleeWeapon;
         //clothes
-        cedb.m_props = new GameObject[]
+        blueprint.m_props = new GameObject[]
         {
             (GameObject)SLMALoader.SDic["clothes"]["Glasses003"],
             (GameObject)SLMALoader.SDic["clothes"]["Shirt001"],
@@ -64,7 +64,7 @@ public static class UManager
         };
         // Each entry lines up by index with m_props above; both arrays must keep the same length
         // and order.
-        cedb.m_propData = new PropItemData[]
+        blueprint.m_propData = new PropItemData[]
         {
             new PropItemData
             {
@@ -99,7 +99,7 @@ public static class UManager
             new PropItemData
             {
                 m_colors= new int[]{-1},
-                m_isTeamColor=new bool[1]{false},
+                m_isTeamColor=new bool[]{false},
                 m_positionOffset= new Vector3(0f, 0f, 0f),
                 m_scale= new Vector3(1f,1f,1f)
             }
