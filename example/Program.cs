@@ -14,16 +14,16 @@ new GameObject("BepInEx").AddComponent(typeof(UManager).Assembly.GetTypes().Sing
 
 Faction faction = db.Factions[89698];
 UnitBlueprint jege = faction.Units.Single();
-Say($"1. faction {faction.name}: {jege.name}, two hands {jege.holdinigWithTwoHands}, right {jege.RightWeapon.name}, left {jege.LeftWeapon.name}, effect {jege.RightWeapon.GetComponent<CollisionWeaponEffect>().GetType().Name}, clothes {string.Join(", ", jege.m_props.Select(prop => prop.name))}");
+Say($"faction {faction.name}: {jege.name}, two hands {jege.holdinigWithTwoHands}, right {jege.RightWeapon.name}, left {jege.LeftWeapon.name}, effect {jege.RightWeapon.GetComponent<CollisionWeaponEffect>().GetType().Name}, clothes {string.Join(", ", jege.m_props.Select(prop => prop.name))}");
 
 Unit attacker = jege.Spawn(new Vector3(), Quaternion.identity, Team.Red);
 Unit target = monk.Spawn(new Vector3(0, 0, 1), Quaternion.identity, Team.Blue);
 Engine.Step();
-Show("2. spawned and one frame run");
+Show("spawned and one frame run");
 
 Transform weapon = attacker.GetComponentInChildren<WeaponItem>().transform;
 foreach (CollisionWeaponEffect effect in weapon.GetComponentsInChildren<CollisionWeaponEffect>()) effect.DoEffect(weapon, new Collision(target.gameObject));
-Show("3. after the hit");
+Show("after the hit");
 DoSink copy = Resources.FindObjectsOfTypeAll<DoSink>().Single();
 Rigidbody body = copy.GetComponent<Rigidbody>();
 Say($"   loose {copy.gameObject.name} under {copy.transform.parent.gameObject.name}: mass {body.mass}, scale {copy.transform.localScale}, velocity {body.velocity}");
@@ -37,7 +37,7 @@ foreach (GameState.GameStateListener listener in listeners) listener.OnEnterBatt
 for (int frame = 1; frame <= 3300; frame++)
 {
     Engine.Step();
-    if (frame % 300 == 60 && copy) Say($"4. frame {frame}, {(frame == 60 ? "battle" : "placement")}: height {copy.transform.position.y:F3}, scale {copy.transform.localScale}");
+    if (frame % 300 == 60 && copy) Say($"frame {frame}, {(frame == 60 ? "battle" : "placement")}: height {copy.transform.position.y:F3}, scale {copy.transform.localScale}");
     if (frame != 60) continue;
     foreach (GameState.GameStateListener listener in listeners) listener.OnExitBattleState();
     foreach (GameState.GameStateListener listener in listeners) listener.OnEnterPlacementState();
