@@ -55,9 +55,9 @@ public class 登dua郎 : CollisionWeaponEffect
 
         }
     }
-    System.Collections.IEnumerator DoSink(GameObject gameObject)
+    System.Collections.IEnumerator DoSink(GameObject copy)
     {
-        gameObject.AddComponent<DoSink>();
+        copy.AddComponent<DoSink>();
         yield break;
     }
 }
